@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+
+namespace Assets.Code
+{
+public class Issue_WarTargetDefensive : VotingIssue
+    {
+
+    public Society parentSoc;
+    public List<string> opts = new List<string>();
+    public List<SocialGroup> targets = new List<SocialGroup>();
+    public float param_baseNonhumanLiking = -40;
+
+    public string getDesc()
+    {
+        return
+            "Our military needs to know who we consider the greatest threat to our safety. Our political " +
+            " and military machines will then begin preparations for a possible assault by this social group.";
+    }
+
+    public List<string> getOpts()
+    {
+        return opts;
+    }
+
+    public List<SocialGroup> getGroupTargets()
+    {
+        return targets;
+    }
+
+    public bool isStillValid()
+    {
+        return parentSoc.world.globalDiplomacy.getWarsForSociety(parentSoc).Count == 0;
+    }
+
+    public void takeResponse(int optIndex)
+    {
+        if (optIndex == -1)
+        {
+            return;
+        }
+
+        parentSoc.defensiveTarget = targets[optIndex];
+    }
+    public int AI_Vote(Person voter)
+    {
+        float highestLiking = 0;
+        int highest = Eleven.random.Next(targets.Count);
+        for (int i = 0; i < targets.Count; i++)
+        {
+            float liking = 0;
+            if (targets[i] is Society)
+            {
+                Society target = (Society)targets[i];
+
+                if (target.top != null && target.top.person != null)
+                {
+                    liking = voter.getLiking(target.top.person);
+                }
+                else
+                {
+                    int n = 0;
+                    float l = 0;
+                    foreach (Slot s in target.top.subs)
+                    {
+                        if (s.person != null)
+                        {
+                            n++;
+                            l += voter.getLiking(s.person);
+                        }
+                    }
+
+                    if (n > 0)
+                    {
+                        l /= n;
+                    }
+
+                    liking = l;
+                }
+            }
+            else
+            {
+                float l = voter.politics[Person.policy_isolation];
+                l = -l;
+                l = l + 1;
+                l = l * 100;
+                liking = l;
+            }
+
+            liking += (float)(Eleven.random.NextDouble() * 0.001);
+
+            if (liking < highestLiking)
+            {
+                highestLiking = liking;
+                highest = i;
+            }
+        }
+
+        return highest;
+    }
+}
+}
