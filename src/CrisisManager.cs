@@ -48,6 +48,7 @@ namespace Assets.Code
             // per turn.
             if (allPeace == false && Eleven.random.NextDouble() < 0.05)
             {
+                createDisease();
             }
 
             checkSpawnBarbs();
@@ -66,6 +67,7 @@ namespace Assets.Code
             {
                 if (Eleven.random.NextDouble() < param_pSpawnBarbs)
                 {
+                    placeBarbCamp();
                 }
             }
         }
@@ -127,9 +129,10 @@ namespace Assets.Code
         {
             Settlement target = null;
             int counter = 0;
-            foreach (Society s in world.societies)
+            foreach (SocialGroup sg in world.societies)
             {
-                if (s.capital.diseases.Count > 0)
+                Society s = sg as Society;
+                if (s == null || s.capital == null || s.capital.diseases.Count > 0)
                     continue;
                 counter++;
                 if (Eleven.random.Next(counter) == 0)

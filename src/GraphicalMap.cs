@@ -235,7 +235,7 @@ namespace Assets.Code
 				{
 					// A right click while a selection client waits is answered with the hex
 					// instead of selecting it.
-					if( map.selectionClient != null && mouseButton == 1 )
+					if( map.selectionClient != null && mouseButton == 1 && map.selectionClient.applicable( nearest.hex ) )
 					{
 						map.selectionClient.receiveResponse( nearest.hex );
 						checkAllData();

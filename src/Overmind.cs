@@ -138,6 +138,8 @@ namespace Assets.Code {
 		}
 
 		public void expendPower(float amount) {
+			mana -= amount;
+			daySpent = true;
 		}
 
 		public float cost_enthrall {

@@ -202,8 +202,7 @@ namespace Assets.Code
 
         /// <summary>
         /// Drops the capital once another group owns it. When there is none, picks the most
-        /// populous City on the map. That search is not limited to this society's own cities, and
-        /// it leaves capital null when no city has population above 0.
+        /// populous City of this society, and leaves capital null when none has population above 0.
         /// </summary>
         public void checkCapital()
         {
@@ -220,7 +219,7 @@ namespace Assets.Code
                 float bestPop = 0f;
                 foreach (Settlement s in map.settlements)
                 {
-                    if (s is City)
+                    if (s is City && s.socialGroup == this)
                     {
                         City c = (City)s;
                         if (c.population > bestPop)

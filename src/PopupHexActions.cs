@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Code
+{
+    /// <summary>
+    /// What the dark power can do at a hex: enshadow the traders at a city whose lord is enthralled,
+    /// so that they carry the shadow to the cities they visit.
+    /// </summary>
+    public class PopupHexActions : MonoBehaviour
+    {
+        public Hex hex;
+        public World world;
+        public Text words;
+
+        public void enshadow()
+        {
+            Overmind overmind = world.overmind;
+            Settlement city = hex.settlement;
+            if (!(city is City) || city.lordSlot == null || city.lordSlot.person == null || !city.lordSlot.person.enthralled)
+            {
+                refuse("Traders can only be enshadowed at a city whose lord is enthralled.");
+                return;
+            }
+            if (overmind.opt_tradeEnshadowRequiresKing && city.lordSlot != city.lordSlot.soc.top)
+            {
+                refuse("Only a city ruled by an enthralled monarch can enshadow its trade.");
+                return;
+            }
+            List<Army> traders = new List<Army>();
+            foreach (Army a in hex.map.armies)
+            {
+                if (a is Army_Trader && a.hex == hex && !a.enshadowed && (overmind.opt_canEnshadowForeignTrade || a.society == city.socialGroup) && traders.Count < overmind.nTriesTraderEnshadow)
+                {
+                    traders.Add(a);
+                }
+            }
+            if (traders.Count == 0)
+            {
+                refuse("There are no traders here to enshadow.");
+                return;
+            }
+            if (overmind.mana < overmind.cost_enshadow)
+            {
+                refuse("Not enough power: enshadowing costs " + (int)overmind.cost_enshadow + ".");
+                return;
+            }
+            overmind.expendPower(overmind.cost_enshadow);
+            foreach (Army a in traders)
+            {
+                a.enshadowed = true;
+            }
+            dismiss();
+            refuse(traders.Count + " traders at " + city.name + " now carry the shadow.");
+        }
+
+        public void refuse(string why)
+        {
+            PopupNews news = world.prefabStore.getNews(why);
+            world.ui.addBlocker(news.gameObject);
+        }
+
+        public void dismiss()
+        {
+            world.ui.removeBlocker(gameObject);
+        }
+    }
+}
