@@ -81,7 +81,7 @@ namespace Assets.Code
 
         public void setTopRight(World world)
         {
-            topRight.text = "Day " + world.map.day + "\nPower: " + (int)world.overmind.mana + "\nWorld shadow: " + (int)(100 * world.data_pShadow) + "%";
+            topRight.text = "Day " + world.map.day + "\nWorld shadow: " + (int)(100 * world.data_pShadow) + "%";
         }
 
         /// <summary>
