@@ -48,6 +48,7 @@ namespace Assets.Code
         public int[] param_rankMin = { 1, 0 };
         public int[] param_rankRange = { 2, 2 };
         public float param_combatLethality = 0.25f;
+        public int param_pillageTime = 10;
 
         /// <summary>
         /// Land is the union of a few round continents; temperature follows latitude and humidity
@@ -475,6 +476,7 @@ namespace Assets.Code
                 if (!defended)
                 {
                     SocialGroup victim = s.socialGroup;
+                    s.pillageTimer = param_pillageTime;
                     s.bePillaged(a);
                     victim.attackedBy(a.society);
                 }

@@ -75,6 +75,22 @@ namespace UnityEngine
             return best;
         }
 
+        /// <summary>
+        /// Drops every object, as loading a new scene does.
+        /// </summary>
+        public static void clear()
+        {
+            GameObject.all.Clear();
+            pendingDestroys.Clear();
+            mouseOver = null;
+            Camera.main = null;
+            EventSystems.EventSystem.current = null;
+            Input.held.Clear();
+            Input.down.Clear();
+            Input.mouseButtons = new bool[3];
+            Application.quitRequested = false;
+        }
+
         public static void runDestroys()
         {
             while (pendingDestroys.Count > 0)
