@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -310,7 +311,8 @@ namespace Assets.Code
             for (int i = 0; i < p.issues.Count; i++)
             {
                 int id = i;
-                button(p.gameObject, p.issues[i].getDesc().Split('.')[0] + ": " + string.Join(" / ", p.issues[i].getOpts()), () => p.choose(id));
+                string kind = Regex.Replace(p.issues[i].GetType().Name.Replace("Issue_", ""), "([a-z])([A-Z])", "$1 $2");
+                button(p.gameObject, kind + " (" + string.Join(" / ", p.issues[i].getOpts()) + ")", () => p.choose(id));
             }
             button(p.gameObject, "Close", p.dismiss);
             return p;

@@ -52,6 +52,10 @@ namespace Assets.Code
             {
                 txt += "\nOwner: " + hex.owner.getName();
             }
+            if (hex.territoryOf != null && hex.territoryOf != s)
+            {
+                txt += "\nTerritory of " + hex.territoryOf.name;
+            }
             txt += "\nPurity: " + (int)(100 * hex.purity) + "%";
             if (hex.cloud != null)
             {

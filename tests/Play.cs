@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Assets.Code;
 using Player;
 using UnityEngine;
@@ -9,53 +10,126 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Builds the scene as the start program does and runs its frames.
+    /// Loads the scene as the start program does, plays its commands, and builds small worlds by
+    /// hand for the rules.
     /// </summary>
     public static class Play
     {
-        public static Scene scene(int seed)
+        public static Scene start(int seed)
         {
-            Eleven.random = new System.Random(seed);
-            Frame.clear();
-            Scene s = new Scene();
-            frames(2);
-            return s;
+            Program.start(seed);
+            return Program.scene;
         }
 
-        public static Scene newGame(int seed)
+        /// <summary>
+        /// Plays the commands and returns the screen printed after the last.
+        /// </summary>
+        public static string run(params string[] commands)
         {
-            Scene s = scene(seed);
-            s.menu.buttonContinue();
-            frames(2);
-            return s;
+            TextWriter old = Console.Out;
+            StringWriter sw = new StringWriter();
+            Console.SetOut(sw);
+            try
+            {
+                foreach (string c in commands)
+                {
+                    sw.GetStringBuilder().Clear();
+                    if (Program.run(c))
+                    {
+                        Program.print();
+                    }
+                }
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return sw.ToString();
         }
 
         public static void frames(int n)
         {
-            for (int i = 0; i < n; i++)
-            {
-                Frame.step();
-            }
+            Program.frames(n);
         }
 
         /// <summary>
-        /// Dismisses every popup, in turn.
+        /// A scene with a hand-made all-grass map of the given size, and the world's rules ready.
         /// </summary>
-        public static void dismissAll(Scene s)
+        public static World smallWorld(int sizeX, int sizeY)
         {
-            for (int i = 0; i < 200 && s.ui.blocker != null; i++)
+            World w = start(7).world;
+            w.textureStore.load();
+            Disease.load();
+            Trait.load();
+            w.textStore = new TextStore();
+            w.textStore.load();
+            Map m = new Map();
+            m.world = w;
+            m.sizeX = sizeX;
+            m.sizeY = sizeY;
+            m.grid = new Hex[sizeX, sizeY];
+            m.landmass = new bool[sizeX, sizeY];
+            m.tempMap = new float[sizeX, sizeY];
+            m.humidityMap = new float[sizeX, sizeY];
+            for (int x = 0; x < sizeX; x++)
             {
-                foreach (UnityEngine.UI.Button b in s.ui.blocker.GetComponentsInChildren<UnityEngine.UI.Button>())
+                for (int y = 0; y < sizeY; y++)
                 {
-                    string l = b.GetComponentInChildren<UnityEngine.UI.Text>().text;
-                    if (l == "OK" || l == "Close" || l == "Next")
-                    {
-                        b.onClick.Invoke();
-                        break;
-                    }
+                    m.grid[x, y] = new Hex(m, x, y);
+                    m.landmass[x, y] = true;
+                    m.tempMap[x, y] = 0.5f;
+                    m.humidityMap[x, y] = 0.5f;
+                    m.setTerrain(x, y);
                 }
-                frames(1);
             }
+            w.map = m;
+            m.globalDiplomacy = new GlobalDiplomacy(w);
+            m.overmind = new Overmind(w);
+            return w;
+        }
+
+        /// <summary>
+        /// A society whose top holds a capital city at (x, y), with one subordinate holding a
+        /// second city two hexes away and two aux slots resident at the capital.
+        /// </summary>
+        public static Society society(World w, int x, int y)
+        {
+            Map m = w.map;
+            Society soc = new Society(w, m);
+            m.societies.Add(soc);
+            soc.populate(new int[] { 1 }, new int[] { 0 });
+            soc.profile = new CivProfile(soc);
+            soc.top.rank = soc.top.computeRankDepthFromSubs();
+            soc.top.recurSetSubRanks();
+            soc.capital = city(w, soc, soc.top, x, y);
+            city(w, soc, soc.top.subs[0], x + 2, y);
+            foreach (Slot aux in soc.nonRanked)
+            {
+                aux.belongsTo = soc.capital;
+                soc.capital.residents.Add(aux);
+            }
+            m.assignTerritory();
+            return soc;
+        }
+
+        public static City city(World w, SocialGroup soc, Slot lord, int x, int y)
+        {
+            City c = new City(w.map.grid[x, y], soc);
+            c.population = 500;
+            w.map.settlements.Add(c);
+            if (lord != null)
+            {
+                lord.demense = c;
+                c.lordSlot = lord;
+            }
+            return c;
+        }
+
+        public static T army<T>(T a, float manpower) where T : Army
+        {
+            a.manpower = manpower;
+            a.map.armies.Add(a);
+            return a;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Player
 {
     public static class Program
     {
-        static Scene scene;
+        public static Scene scene;
         static bool failed;
         static readonly Vector3 parked = new Vector3(40, 400, 0);
 
@@ -34,17 +34,16 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
 
         public static int Main(string[] args)
         {
+            int seed = -1;
             for (int i = 0; i + 1 < args.Length; i++)
             {
                 if (args[i] == "--seed")
                 {
-                    Eleven.random = new System.Random(int.Parse(args[i + 1]));
+                    seed = int.Parse(args[i + 1]);
                 }
             }
             bool echo = Console.IsInputRedirected;
-            scene = new Scene();
-            Input.mousePosition = parked;
-            frames(2);
+            start(seed);
             Console.WriteLine("The dark power stirs. Type 'help' for commands.");
             print();
             string line;
@@ -84,7 +83,22 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
             return failed ? 1 : 0;
         }
 
-        static void frames(int n)
+        /// <summary>
+        /// Loads the scene afresh; a seed of 0 or more fixes the world and its dice.
+        /// </summary>
+        public static void start(int seed)
+        {
+            if (seed >= 0)
+            {
+                Eleven.random = new System.Random(seed);
+            }
+            Frame.clear();
+            scene = new Scene();
+            Input.mousePosition = parked;
+            frames(2);
+        }
+
+        public static void frames(int n)
         {
             for (int i = 0; i < n && !UnityEngine.Application.quitRequested; i++)
             {
@@ -92,7 +106,10 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
             }
         }
 
-        static bool run(string line)
+        /// <summary>
+        /// Carries out one command; true when the screen should be printed.
+        /// </summary>
+        public static bool run(string line)
         {
             string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string cmd = w[0].ToLower();
@@ -176,7 +193,13 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
                 GraphicalSlot s = go.GetComponent<GraphicalSlot>();
                 if (s != null && s.visible && s.nameText.text.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
+                    for (int i = 0; i < 300 && (s.loc - s.transform.position).magnitude > 0.1f; i++)
+                    {
+                        Frame.step();
+                    }
                     click(scene.cam.WorldToScreenPoint(s.transform.position), right);
+                    Input.mousePosition = parked;
+                    frames(1);
                     return true;
                 }
             }
@@ -239,7 +262,7 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
             {
                 if (b.gameObject.activeInHierarchy)
                 {
-                    buttons.Add("[" + label(b) + "]");
+                    buttons.Add("[" + label(b).Replace("\n", " - ") + "]");
                 }
             }
             if (buttons.Count > 0)
@@ -248,7 +271,7 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
             }
         }
 
-        static void print()
+        public static void print()
         {
             UIMaster ui = scene.ui;
             Console.WriteLine("=== " + ui.state + (scene.world.map != null ? "   day " + scene.world.map.day + "   power " + (int)scene.world.overmind.mana : "") + " ===");
@@ -362,6 +385,7 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
             }
             Console.WriteLine(head);
             List<string> names = new List<string>();
+            List<string> places = new List<string>();
             for (int y = minY; y <= maxY; y++)
             {
                 StringBuilder row = new StringBuilder(y.ToString().PadLeft(3) + "  " + (y % 2 == 1 ? " " : ""));
@@ -400,10 +424,15 @@ Map: terrain ~ sea . grass , path f forest s swamp d desert : dry w wetland * sn
                     {
                         names.Add(g.nameTag.words.text + " " + x + "," + y);
                     }
+                    else if (g.locLayer.enabled && "OIND".IndexOf(c) >= 0)
+                    {
+                        places.Add(c + " " + x + "," + y);
+                    }
                 }
                 Console.WriteLine(row);
             }
             Console.WriteLine("  cities: " + string.Join(", ", names));
+            Console.WriteLine("  places: " + string.Join(", ", places));
             Console.WriteLine("  focus " + map.focalX + "," + map.focalY + "; on screen about x " + (map.focalX - 6) + ".." + (map.focalX + 6) + ", y " + (map.focalY - 4) + ".." + (map.focalY + 4));
         }
     }
