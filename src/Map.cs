@@ -478,7 +478,10 @@ namespace Assets.Code
                     SocialGroup victim = s.socialGroup;
                     s.pillageTimer = param_pillageTime;
                     s.bePillaged(a);
-                    victim.attackedBy(a.society);
+                    if (!victim.isGone())
+                    {
+                        victim.attackedBy(a.society);
+                    }
                 }
             }
         }

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using Assets.Code;
+using Xunit;
+
+namespace Tests
+{
+    public class TurnTests
+    {
+        class Market : City
+        {
+            public int arrivals;
+
+            public Market(Hex hex, SocialGroup owner) : base(hex, owner)
+            {
+            }
+
+            public override void traderArrives(Army_Trader trader)
+            {
+                arrivals++;
+                base.traderArrives(trader);
+            }
+        }
+
+        [Fact]
+        public void aWarEndsWhenTheCapitalFallsAndTheLoserIsAbsorbed()
+        {
+            World w = Play.smallWorld(16, 6);
+            Society a = Play.society(w, 1, 2);
+            Society b = Play.society(w, 9, 2);
+            w.turnTick();
+            b.spending_military = 0;
+            foreach (Army army in w.map.armies)
+            {
+                army.manpower = army.society == a ? 1000 : 0;
+            }
+            w.globalDiplomacy.startWar(a, b);
+            for (int i = 0; i < 40 && !b.isGone(); i++)
+            {
+                w.turnTick();
+            }
+            Assert.True(b.isGone());
+            Assert.Empty(w.globalDiplomacy.wars);
+            Assert.Same(a, w.map.grid[9, 2].settlement.socialGroup);
+            Assert.True(w.map.grid[9, 2].settlement.pillageTimer > 0);
+        }
+
+        [Fact]
+        public void combatWoundsBothSidesAndTheFallenLeaveTheMap()
+        {
+            World w = Play.smallWorld(8, 4);
+            Society a = Play.society(w, 1, 1);
+            Society b = Play.society(w, 5, 1);
+            w.globalDiplomacy.startWar(a, b);
+            Hex field = w.map.grid[4, 3];
+            Army strong = Play.army(new Army_Army(w, w.map, field, a), 100);
+            Army weak = Play.army(new Army_Army(w, w.map, field, b), 8);
+            Army trader = Play.army(new Army_Trader(w, w.map, field, a), 5);
+            w.map.resolveCombat();
+            Assert.Equal(98, strong.manpower);
+            Assert.Equal(3, trader.manpower);
+            Assert.True(weak.dead);
+            Assert.DoesNotContain(weak, w.map.armies);
+            Assert.Equal(w.map.day, field.lastCombatDeath);
+        }
+
+        [Fact]
+        public void aTraderGoesOutAndBackForItsCyclesThenIdlesAtHome()
+        {
+            World w = Play.smallWorld(12, 4);
+            Society a = Play.society(w, 1, 1);
+            Market home = new Market(w.map.grid[1, 3], a);
+            Market away = new Market(w.map.grid[8, 3], a);
+            w.map.settlements.Add(home);
+            w.map.settlements.Add(away);
+            Army_Trader trader = Play.army(new Army_Trader(w, w.map, home.hex, a), 5);
+            trader.parentCity = home;
+            trader.tradingTarget = away;
+            trader.nCyclesLeft = 2;
+            for (int i = 0; i < 40; i++)
+            {
+                trader.turnTick();
+            }
+            Assert.Equal(2, away.arrivals);
+            Assert.Equal(2, home.arrivals);
+            Assert.Null(trader.tradingTarget);
+            Assert.Same(home.hex, trader.hex);
+        }
+
+        [Fact]
+        public void refugeesOfAPillagedCityWalkToAnotherCityOfTheirs()
+        {
+            World w = Play.smallWorld(12, 4);
+            w.map.societies.Add(new Soc_Refugees(w.map));
+            Society a = Play.society(w, 1, 1);
+            City refuge = (City)w.map.grid[3, 1].settlement;
+            Army worm = Play.army(new Army_Army(w, w.map, a.capital.hex, new Soc_Barb(w.map)), 50);
+            a.capital.bePillaged(worm);
+            Army_Refugee refugees = null;
+            foreach (Army army in w.map.armies)
+            {
+                if (army is Army_Refugee)
+                {
+                    refugees = (Army_Refugee)army;
+                }
+            }
+            Assert.Equal(350, ((City)a.capital).population);
+            Assert.Equal(75, refugees.population);
+            for (int i = 0; i < 5 && !refugees.dead; i++)
+            {
+                refugees.turnTick();
+            }
+            Assert.True(refugees.dead);
+            Assert.Equal(575, refuge.population);
+        }
+
+        [Fact]
+        public void theCrisisManagerPlacesWormNestsAndStartsOutbreaks()
+        {
+            World w = Play.smallWorld(20, 8);
+            Society a = Play.society(w, 1, 1);
+            Society lost = new Society(w, w.map);
+            lost.populate(new int[] { 1 }, new int[] { 0 });
+            w.map.societies.Add(lost);
+            w.map.societies.Add(new Soc_Neutrals(w.map));
+            w.map.crisisManager = new CrisisManager(w, w.map, w.ui);
+            w.map.crisisManager.param_pSpawnBarbs = 1;
+            for (int i = 0; i < 300 && a.capital.diseases.Count == 0; i++)
+            {
+                w.map.crisisManager.turnTick();
+            }
+            Assert.NotEmpty(a.capital.diseases);
+            Assert.Contains(w.map.societies, g => g is Soc_Barb);
+            Assert.Contains(w.map.settlements, s => s is Loc_WormNest && s.hex.owner is Soc_Barb);
+        }
+
+        [Fact]
+        public void closedGatesStopTradersSpawning()
+        {
+            World w = Play.smallWorld(8, 4);
+            Society a = Play.society(w, 1, 1);
+            Soc_Neutrals traders = new Soc_Neutrals(w.map);
+            Issue_CloseGates gates = new Issue_CloseGates();
+            gates.city = a;
+            gates.takeResponse(0);
+            foreach (Settlement s in w.map.settlements)
+            {
+                s.turnTick();
+            }
+            traders.turnTick();
+            Assert.True(a.capital.policy_closedGates);
+            Assert.DoesNotContain(w.map.armies, army => army is Army_Trader);
+            gates.takeResponse(1);
+            a.capital.turnTick();
+            Assert.Contains(w.map.armies, army => army is Army_Trader && army.hex == a.capital.hex);
+        }
+    }
+}
