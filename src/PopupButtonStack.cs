@@ -16,8 +16,8 @@ namespace Assets.Code
 
         public void choose(int id)
         {
-            ui.removeBlocker(gameObject);
             client.takeResponse(id);
+            ui.removeBlocker(gameObject);
         }
 
         public void dismiss()

@@ -19,11 +19,12 @@ namespace Assets.Code
             {
                 PopupNews news = world.prefabStore.getNews("Cannot detonate " + person.personName + ": it costs " + (int)cost + " power.");
                 world.ui.addBlocker(news.gameObject);
+                dismiss();
                 return;
             }
             world.overmind.expendPower(cost);
-            dismiss();
             person.die("They burst apart in a storm of shadow.");
+            dismiss();
         }
 
         public void dismiss()

@@ -20,12 +20,12 @@ namespace Assets.Code
             Settlement city = hex.settlement;
             if (!(city is City) || city.lordSlot == null || city.lordSlot.person == null || !city.lordSlot.person.enthralled)
             {
-                refuse("Traders can only be enshadowed at a city whose lord is enthralled.");
+                tell("Traders can only be enshadowed at a city whose lord is enthralled.");
                 return;
             }
             if (overmind.opt_tradeEnshadowRequiresKing && city.lordSlot != city.lordSlot.soc.top)
             {
-                refuse("Only a city ruled by an enthralled monarch can enshadow its trade.");
+                tell("Only a city ruled by an enthralled monarch can enshadow its trade.");
                 return;
             }
             List<Army> traders = new List<Army>();
@@ -38,12 +38,12 @@ namespace Assets.Code
             }
             if (traders.Count == 0)
             {
-                refuse("There are no traders here to enshadow.");
+                tell("There are no traders here to enshadow.");
                 return;
             }
             if (overmind.mana < overmind.cost_enshadow)
             {
-                refuse("Not enough power: enshadowing costs " + (int)overmind.cost_enshadow + ".");
+                tell("Not enough power: enshadowing costs " + (int)overmind.cost_enshadow + ".");
                 return;
             }
             overmind.expendPower(overmind.cost_enshadow);
@@ -51,14 +51,17 @@ namespace Assets.Code
             {
                 a.enshadowed = true;
             }
-            dismiss();
-            refuse(traders.Count + " traders at " + city.name + " now carry the shadow.");
+            tell(traders.Count + " traders at " + city.name + " now carry the shadow.");
         }
 
-        public void refuse(string why)
+        /// <summary>
+        /// Shows the news and closes this popup, so the news comes next.
+        /// </summary>
+        public void tell(string why)
         {
             PopupNews news = world.prefabStore.getNews(why);
             world.ui.addBlocker(news.gameObject);
+            dismiss();
         }
 
         public void dismiss()

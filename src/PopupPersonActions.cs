@@ -20,12 +20,12 @@ namespace Assets.Code
             float cost = overmind.cost_enthrall;
             if (person.enthralled)
             {
-                refuse(person.getRankAndName() + " is already enthralled.");
+                tell(person.getRankAndName() + " is already enthralled.");
                 return;
             }
             if (overmind.mana < cost)
             {
-                refuse("Cannot enthrall: it costs " + (int)cost + " power.");
+                tell("Cannot enthrall: it costs " + (int)cost + " power.");
                 return;
             }
             overmind.expendPower(cost, person);
@@ -44,12 +44,12 @@ namespace Assets.Code
             int cost = person.getCostOfRepRaise();
             if (!person.enthralled)
             {
-                refuse("Only an enthralled person's wealth can be spent on their reputation.");
+                tell("Only an enthralled person's wealth can be spent on their reputation.");
                 return;
             }
             if (person.cash < cost)
             {
-                refuse("Cannot raise reputation: it costs " + cost + " gold, and " + person.personName + " has " + person.cash + ".");
+                tell("Cannot raise reputation: it costs " + cost + " gold, and " + person.personName + " has " + person.cash + ".");
                 return;
             }
             person.cash -= cost;
@@ -57,10 +57,14 @@ namespace Assets.Code
             dismiss();
         }
 
-        public void refuse(string why)
+        /// <summary>
+        /// Shows the news and closes this popup, so the news comes next.
+        /// </summary>
+        public void tell(string why)
         {
             PopupNews news = world.prefabStore.getNews(why);
             world.ui.addBlocker(news.gameObject);
+            dismiss();
         }
 
         public void dismiss()

@@ -47,6 +47,22 @@ namespace Tests
             return sw.ToString();
         }
 
+        /// <summary>
+        /// Presses the button with this label on the popup in front.
+        /// </summary>
+        public static void press(World w, string label)
+        {
+            foreach (UnityEngine.UI.Button b in w.ui.blocker.GetComponentsInChildren<UnityEngine.UI.Button>())
+            {
+                if (b.GetComponentInChildren<UnityEngine.UI.Text>().text.StartsWith(label))
+                {
+                    b.onClick.Invoke();
+                    return;
+                }
+            }
+            throw new Exception("No button " + label);
+        }
+
         public static void frames(int n)
         {
             Program.frames(n);
@@ -85,6 +101,9 @@ namespace Tests
             w.map = m;
             m.globalDiplomacy = new GlobalDiplomacy(w);
             m.overmind = new Overmind(w);
+            w.graphicalMap.gen(w, sizeX, sizeY);
+            w.graphicalMap.map = m;
+            m.outer = w.graphicalMap;
             return w;
         }
 
