@@ -63,6 +63,26 @@ namespace Tests
             throw new Exception("No button " + label);
         }
 
+        /// <summary>
+        /// A new game from the main menu, panned to the first lord's city and selected.
+        /// </summary>
+        public static City newGameAtCity(int seed, System.Func<City, bool> wanted)
+        {
+            Scene s = start(seed);
+            run("press New Game");
+            foreach (Settlement c in s.world.map.settlements)
+            {
+                if (c is City && c.lordSlot != null && c.lordSlot.person != null && wanted((City)c))
+                {
+                    s.map.panTo(c.hex.x, c.hex.y);
+                    frames(60);
+                    run("click " + c.hex.x + " " + c.hex.y);
+                    return (City)c;
+                }
+            }
+            throw new Exception("No such city");
+        }
+
         public static void frames(int n)
         {
             Program.frames(n);
