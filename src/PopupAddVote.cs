@@ -8,10 +8,9 @@ namespace Assets.Code
     /// The issues a society can vote on; the chosen one is queued first, so it is put to the vote
     /// next.
     /// </summary>
-    public class PopupAddVote : MonoBehaviour
+    public class PopupAddVote : PopupActions
     {
         public Society society;
-        public World world;
         public List<VotingIssue> issues = new List<VotingIssue>();
 
         public void setTo(Society soc)
@@ -58,11 +57,6 @@ namespace Assets.Code
         {
             society.votingIssues.Insert(0, issues[id]);
             dismiss();
-        }
-
-        public void dismiss()
-        {
-            world.ui.removeBlocker(gameObject);
         }
     }
 }

@@ -8,11 +8,9 @@ namespace Assets.Code
     /// What the dark power can do at a hex: enshadow the traders at a city whose lord is enthralled,
     /// so that they carry the shadow to the cities they visit.
     /// </summary>
-    public class PopupHexActions : MonoBehaviour
+    public class PopupHexActions : PopupActions
     {
         public Hex hex;
-        public World world;
-        public Text words;
 
         public void enshadow()
         {
@@ -52,21 +50,6 @@ namespace Assets.Code
                 a.enshadowed = true;
             }
             tell(traders.Count + " traders at " + city.name + " now carry the shadow.");
-        }
-
-        /// <summary>
-        /// Shows the news and closes this popup, so the news comes next.
-        /// </summary>
-        public void tell(string why)
-        {
-            PopupNews news = world.prefabStore.getNews(why);
-            world.ui.addBlocker(news.gameObject);
-            dismiss();
-        }
-
-        public void dismiss()
-        {
-            world.ui.removeBlocker(gameObject);
         }
     }
 }

@@ -7,11 +7,9 @@ namespace Assets.Code
     /// What an enthralled person can do to someone within their reach: each choice closes this and
     /// asks for the second person on the court view.
     /// </summary>
-    public class PopupInterpersonalActions : MonoBehaviour
+    public class PopupInterpersonalActions : PopupActions
     {
         public Person agent;
-        public World world;
-        public Text words;
 
         public void shareViews()
         {
@@ -32,11 +30,6 @@ namespace Assets.Code
         {
             dismiss();
             world.ui.setStateSelect(new SelectionInterpersonal(world, agent, action));
-        }
-
-        public void dismiss()
-        {
-            world.ui.removeBlocker(gameObject);
         }
     }
 }

@@ -7,11 +7,9 @@ namespace Assets.Code
     /// What the dark power can do to one person: enthrall them, watch them, or raise their
     /// reputation with their own money.
     /// </summary>
-    public class PopupPersonActions : MonoBehaviour
+    public class PopupPersonActions : PopupActions
     {
         public Person person;
-        public World world;
-        public Text words;
         public float param_repRaise = 2f;
 
         public void enthrall()
@@ -55,21 +53,6 @@ namespace Assets.Code
             person.cash -= cost;
             person.reputation += param_repRaise;
             dismiss();
-        }
-
-        /// <summary>
-        /// Shows the news and closes this popup, so the news comes next.
-        /// </summary>
-        public void tell(string why)
-        {
-            PopupNews news = world.prefabStore.getNews(why);
-            world.ui.addBlocker(news.gameObject);
-            dismiss();
-        }
-
-        public void dismiss()
-        {
-            world.ui.removeBlocker(gameObject);
         }
     }
 }

@@ -1757,6 +1757,7 @@ namespace Assets.Code
 
             Society soc = new Society(world, map);
             world.societies.Add(soc);
+            soc.profile = profile;
 
             Settlement bestCap = null;
             float bestCapRep = 0f;

@@ -30,22 +30,19 @@ namespace Player
             return go;
         }
 
-        static Text text(Transform parent, string name)
+        Text text(Transform parent, string name)
         {
-            return make(name, parent).AddComponent<Text>();
+            return world.prefabStore.text(parent.gameObject, name, string.Empty);
         }
 
-        static Image image(Transform parent, string name)
+        Image image(Transform parent, string name)
         {
-            return make(name, parent).AddComponent<Image>();
+            return world.prefabStore.child<Image>(parent.gameObject, name);
         }
 
-        static Button button(Transform parent, string label, UnityAction action)
+        Button button(Transform parent, string label, UnityAction action)
         {
-            Button b = make("Button " + label, parent).AddComponent<Button>();
-            text(b.transform, "Label").text = label;
-            b.onClick.AddListener(action);
-            return b;
+            return world.prefabStore.button(parent.gameObject, label, action);
         }
 
         Canvas canvas(string name)
