@@ -233,8 +233,8 @@ namespace Assets.Code
 			{
 				if( nearest != null )
 				{
-					// A right click while a selection client waits is answered with the hex
-					// instead of selecting it.
+					// A right click on a hex that the waiting selection client accepts is
+					// answered with the hex instead of selecting it.
 					if( map.selectionClient != null && mouseButton == 1 && map.selectionClient.applicable( nearest.hex ) )
 					{
 						map.selectionClient.receiveResponse( nearest.hex );

@@ -191,8 +191,7 @@ namespace Tests
             Loc_StoneCircle circle = world.map.settlements.OfType<Loc_StoneCircle>().First(s => s.hex.territoryOf is City && s.hex.territoryOf.lordSlot != null);
             Settlement city = circle.hex.territoryOf;
             city.lordSlot.person.enthralled = true;
-            Program.scene.map.panTo(circle.hex.x, circle.hex.y);
-            Play.frames(60);
+            Play.panTo(circle.hex);
             Play.run("click " + circle.hex.x + " " + circle.hex.y, "press Ritual");
             Assert.Contains("Right click to select ritual target", Play.run("press Frost"));
             string screen = Play.run("click " + city.hex.x + " " + city.hex.y + " right");
@@ -215,6 +214,12 @@ namespace Tests
             lord.person.enthralled = true;
             Play.run("frames 1");
             Assert.Contains("Select subordinate to switch with", Play.run("press Change City"));
+            Settlement foreign = world.map.settlements.First(x => x is City && x.lordSlot != null && x.lordSlot.soc != lord.soc);
+            Play.panTo(foreign.hex);
+            Play.run("click " + foreign.hex.x + " " + foreign.hex.y + " right");
+            Assert.Same(c, lord.demense);
+            Assert.Same(foreign, Program.scene.map.selectedHex.settlement);
+            Play.panTo(other.hex);
             Play.run("click " + other.hex.x + " " + other.hex.y + " right");
             Assert.Same(other, lord.demense);
             Assert.Same(lord.subs[0], c.lordSlot);

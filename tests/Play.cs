@@ -74,13 +74,18 @@ namespace Tests
             {
                 if (c is City && c.lordSlot != null && c.lordSlot.person != null && wanted((City)c))
                 {
-                    s.map.panTo(c.hex.x, c.hex.y);
-                    frames(60);
+                    panTo(c.hex);
                     run("click " + c.hex.x + " " + c.hex.y);
                     return (City)c;
                 }
             }
             throw new Exception("No such city");
+        }
+
+        public static void panTo(Hex hex)
+        {
+            Program.scene.map.panTo(hex.x, hex.y);
+            frames(60);
         }
 
         public static void frames(int n)

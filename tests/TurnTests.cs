@@ -45,6 +45,19 @@ namespace Tests
         }
 
         [Fact]
+        public void aSocietyThatLosesItsCapitalTakesItsOwnLargestCity()
+        {
+            World w = Play.smallWorld(10, 4);
+            Society a = Play.society(w, 1, 1);
+            Society b = Play.society(w, 6, 1);
+            ((City)b.capital).population = 5000;
+            Settlement lost = a.capital;
+            lost.socialGroup = b;
+            a.checkCapital();
+            Assert.Same(w.map.grid[3, 1].settlement, a.capital);
+        }
+
+        [Fact]
         public void combatWoundsBothSidesAndTheFallenLeaveTheMap()
         {
             World w = Play.smallWorld(8, 4);
