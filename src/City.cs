@@ -21,7 +21,6 @@ namespace Assets.Code
         public float param_starve = 0.02f;
         public float param_armyPerPop = 0.02f;
         public float param_maxArmyPerPop = 0.3f;
-        public int param_pillageTime = 10;
         public float param_pillageLoss = 0.3f;
         public float param_pRefugees = 0.5f;
         public float param_traderFood = 30f;
@@ -160,13 +159,12 @@ namespace Assets.Code
         }
 
         /// <summary>
-        /// Part of the people die or flee as refugees. A captured capital ends the war it was
-        /// taken in.
+        /// Part of the people die or flee as refugees (the map has set the pillage timer). A
+        /// captured capital ends the war it was taken in.
         /// </summary>
         public override void bePillaged(Army pillager)
         {
             Map map = hex.map;
-            pillageTimer = param_pillageTime;
             lastBeseiged = map.day;
             float lost = population * param_pillageLoss;
             population -= lost;

@@ -106,8 +106,8 @@ namespace Tests
             w.map.societies.Add(new Soc_Refugees(w.map));
             Society a = Play.society(w, 1, 1);
             City refuge = (City)w.map.grid[3, 1].settlement;
-            Army worm = Play.army(new Army_Army(w, w.map, a.capital.hex, new Soc_Barb(w.map)), 50);
-            a.capital.bePillaged(worm);
+            Play.army(new Army_Army(w, w.map, a.capital.hex, new Soc_Barb(w.map)), 50);
+            w.map.resolveCombat();
             Army_Refugee refugees = null;
             foreach (Army army in w.map.armies)
             {
