@@ -15,8 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
         public string name = "";
 
-        public int GetInstanceID() { return id; }
-
         /// <summary>Takes effect at the end of the current frame, as in the engine.</summary>
         public static void Destroy(Object obj)
         {
@@ -44,7 +42,6 @@ namespace UnityEngine
         bool active = true;
         public Transform transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -168,8 +165,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 by) { position = position + by; }
         public void Rotate(Vector3 euler) { localEulerAngles = localEulerAngles + euler; }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
     }
 
     public class Renderer : Component
