@@ -4,7 +4,7 @@ namespace Assets.Code
 {
     /// <summary>
     /// A society's war leadership: at war its armies march on the nearest settlement of the
-    /// enemy; at peace they go home.
+    /// enemy, or home when the enemy holds none; at peace they go home.
     /// </summary>
     public class AIWar
     {
@@ -54,7 +54,12 @@ namespace Assets.Code
                         best = s;
                     }
                 }
-                army.moveTarget = best == null ? null : best.hex;
+                if (best == null)
+                {
+                    setBackToPeace();
+                    return;
+                }
+                army.moveTarget = best.hex;
             }
         }
 

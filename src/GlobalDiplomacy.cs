@@ -216,6 +216,9 @@ namespace Assets.Code
                     }
                 }
 
+                // The war leaves the list before the endWar callbacks, so a society no longer at
+                // war sends its armies home.
+                wars.Remove(w);
                 foreach (SocialGroup s in w.attackers)
                 {
                     s.endWar(w);
@@ -226,7 +229,6 @@ namespace Assets.Code
                 }
                 // Lists are cleared after the endWar callbacks so each society still sees the
                 // participants. A cleared War must not reach a popup, which reads index 0.
-                wars.Remove(w);
                 w.attackers.Clear();
                 w.victims.Clear();
             }
@@ -256,6 +258,7 @@ namespace Assets.Code
                 }
             }
 
+            wars.Remove(war);
             foreach (SocialGroup soc in war.attackers)
             {
                 soc.endWar(war);
@@ -264,7 +267,6 @@ namespace Assets.Code
             {
                 soc.endWar(war);
             }
-            wars.Remove(war);
             war.attackers.Clear();
             war.victims.Clear();
         }

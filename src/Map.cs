@@ -422,6 +422,10 @@ namespace Assets.Code
                     mainEnthralled = enthralled[0];
                 }
             }
+            if (world.graphicsOn)
+            {
+                outer.checkAllData();
+            }
         }
 
         /// <summary>

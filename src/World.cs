@@ -170,7 +170,10 @@ namespace Assets.Code
                 // 100 gives 50 / 200 = 0.25.
                 data_pShadow = data_nShadowed / data_population;
             }
-            map.shadowHistory.Add(data_pShadow);
+            if (graphicsOn)
+            {
+                map.shadowHistory.Add(data_pShadow);
+            }
         }
     }
 

@@ -51,9 +51,12 @@ namespace Tests
             Play.start(1);
             Play.run("press New Game");
             float pop = world.data_population;
+            GraphicalHex tile = world.graphicalMap.loadedSprites.First(g => g.hex.settlement != null && g.hex.settlement.pillageTimer <= 0);
+            tile.hex.settlement.pillageTimer = 10;
             string screen = Play.run("press End Turn", "press End Turn");
             Assert.Contains("Day 2", screen);
             Assert.NotEqual(pop, world.data_population);
+            Assert.Same(world.textureStore.hex_cloud_pillage, tile.cloudLayer.sprite);
         }
 
         [Fact]
@@ -240,7 +243,7 @@ namespace Tests
         public void victoryShowsItsMessageThenThePlaybackThenTheMenu()
         {
             Play.start(1);
-            Play.run("press New Game");
+            Play.run("press New Game", "press End Turn");
             foreach (Settlement s in world.map.settlements)
             {
                 s.shadow = 1;
@@ -256,7 +259,7 @@ namespace Tests
             }
             Assert.Contains("The night has fallen.", screen);
             screen = Play.run("press OK");
-            Assert.Contains("The fall of night: world shadow over", screen);
+            Assert.Contains("The fall of night: world shadow over 2 days", screen);
             Assert.True(world.ui.blocker.GetComponent<GraphBasic>().lines.positions.Length > 1);
             Assert.Contains("STATE_MAIN_MENU", Play.run("press Close"));
         }

@@ -45,6 +45,34 @@ namespace Tests
         }
 
         [Fact]
+        public void armiesGoHomeWhenTheirWarEndsAndWhenTheEnemyHoldsNoSettlement()
+        {
+            World w = Play.smallWorld(16, 6);
+            Society a = Play.society(w, 1, 2);
+            Soc_Barb worms = new Soc_Barb(w.map);
+            w.map.societies.Add(worms);
+            Loc_WormNest nest = new Loc_WormNest(w.map.grid[13, 2], worms);
+            w.map.settlements.Add(nest);
+            w.turnTick();
+            w.globalDiplomacy.startWar(a, worms);
+            w.turnTick();
+            List<Army> armies = w.map.armies.FindAll(army => army.society == a && army.isMilitary());
+            Assert.NotEmpty(armies);
+            Assert.All(armies, army => Assert.Same(nest.hex, army.moveTarget));
+            nest.bePillaged(armies[0]);
+            w.turnTick();
+            Assert.Empty(w.globalDiplomacy.wars);
+            Assert.All(armies, army => Assert.Same(army.homeSettlement.hex, army.moveTarget));
+
+            Soc_Dark dark = new Soc_Dark(w.map);
+            w.map.societies.Add(dark);
+            Play.army(new Army_Darkling(w, w.map, w.map.grid[14, 5], dark), 5);
+            w.globalDiplomacy.startWar(a, dark);
+            w.turnTick();
+            Assert.All(armies, army => Assert.Same(army.homeSettlement.hex, army.moveTarget));
+        }
+
+        [Fact]
         public void aSocietyThatLosesItsCapitalTakesItsOwnLargestCity()
         {
             World w = Play.smallWorld(10, 4);
