@@ -34,11 +34,9 @@ public class GraphicalArmy : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        // A newer GraphicalArmy may have replaced this one. Clearing the link on this path leaves
-        // the army with no graphical.
+        // A newer GraphicalArmy may have replaced this one. The link is left to the newer one.
         if (inner.graphical != this)
         {
-            inner.graphical = null;
             Destroy(gameObject);
             return;
         }

@@ -325,12 +325,12 @@ namespace Assets.Code
 
 		public void panTo( int x, int y )
 		{
-			loadArea( x, y );
-
 			focalX = x;
 			focalXMicro = x;
 			focalY = y;
 			focalYMicro = y;
+
+			loadArea( x, y );
 
 			loc = new Vector3( focalXMicro * locMultX, focalYMicro * locMultY, 1 );
 		}

@@ -401,7 +401,7 @@ namespace Assets.Code
 
         private void OnMouseExit()
         {
-            if (!visible)
+            if (world.ui.slotMouseOver != this)
             {
                 return;
             }

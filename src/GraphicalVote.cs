@@ -83,7 +83,7 @@ namespace Assets.Code
                 tOpt3.text = vote.opt3;
             }
 
-            if (vote.opt3 != null)
+            if (vote.opt4 != null)
             {
                 tOptTitle4.text = vote.opt4;
                 tOpt4.text = vote.opt4;

@@ -57,7 +57,7 @@ public class Issue_WarTargetDefensive : VotingIssue
                 {
                     liking = voter.getLiking(target.top.person);
                 }
-                else
+                else if (target.top != null)
                 {
                     int n = 0;
                     float l = 0;

@@ -64,7 +64,7 @@ public class Issue_WarTargetOffensive : VotingIssue
                 {
                     liking = voter.getLiking(target.top.person);
                 }
-                else
+                else if (target.top != null)
                 {
                     int n = 0;
                     float l = 0;

@@ -84,7 +84,9 @@ namespace Assets.Code {
 				if (rel.liking == 0f) {
 					continue;
 				}
-				if (rel.liking > 1f + this.param_relDecay) {
+				if (Mathf.Abs(rel.liking) <= this.param_relDecay) {
+					rel.liking = 0f;
+				} else if (rel.liking > 0f) {
 					rel.liking -= param_relDecay;
 				} else {
 					rel.liking += param_relDecay;
@@ -143,7 +145,7 @@ namespace Assets.Code {
 					this.shadow = 1f;
 				}
 
-				if (this.outer != null) {
+				if (this.slot.outer != null) {
 					this.slot.outer.checkData(); //Had issues, not painting all sub shadows.
 				}
 			}
@@ -155,7 +157,7 @@ namespace Assets.Code {
 					this.shadow = 1f;
 				}
 
-				if (this.outer != null) {
+				if (this.slot.outer != null) {
 					this.slot.outer.checkData(); //Had issues, not painting all sub shadows.
 				}
 			}

@@ -30,9 +30,9 @@ namespace Assets.Code
 
         public override void cast(RitualSource source, Hex target)
         {
-            // Squares of side range*2 starting range to the lower left, so the far edge reaches
-            // only range-1 past the target on each axis.
-            List<Hex> area = target.map.getArea(target.x - range, target.y - range, range * 2, range * 2);
+            // A square of side range*2+1 centred on the target, reaching range hexes past it on
+            // each axis.
+            List<Hex> area = target.map.getArea(target.x - range, target.y - range, range * 2 + 1, range * 2 + 1);
 
             double maxDist = 0;
 

@@ -24,8 +24,8 @@ namespace Assets.Code
 
         public override void cast(RitualSource source, Hex target)
         {
-            // The area is the same off-centre square used by the other area rituals.
-            List<Hex> area = target.map.getArea(target.x - range, target.y - range, range * 2, range * 2);
+            // The area is the same square around the target used by the other area rituals.
+            List<Hex> area = target.map.getArea(target.x - range, target.y - range, range * 2 + 1, range * 2 + 1);
 
             double maxDist = 0;
 

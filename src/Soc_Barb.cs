@@ -135,9 +135,9 @@ namespace Assets.Code
                 foreach(Settlement s in camps)
                 {
                     float dist = map.getDist(s.hex, map.grid[cbX, cbY]);
-                    // The flag is set if any camp is outside the band spread±1, and only a spot
-                    // where every camp is within that band can be built on.
-                    if (dist > param_campSpread + 1 || dist < param_campSpread - 1)
+                    // The flag is set if any camp is closer than param_campSpreadMin, and only a
+                    // spot at least that far from every camp can be built on.
+                    if (dist < param_campSpreadMin)
                         valid = true;
                 }
 

@@ -402,9 +402,10 @@ namespace Assets.Code
                             Society newSoc = s.soc;
 
                             // Each rebel gets its own new society and its own war against the
-                            // parent. insurrection is not reset here.
+                            // parent.
                             world.globalDiplomacy.startWar(this, newSoc);
                         }
+                        insurrection = 0f;
                     }
                 }
                 else
@@ -1788,23 +1789,38 @@ namespace Assets.Code
 
             foreach (Slot s in remains)
             {
+                allSlots.Remove(s);
+                if (s.master != null)
+                {
+                    s.master.subs.Remove(s);
+                }
                 s.soc = soc;
                 s.master = null;
                 // Every remaining slot is cut loose first so that the new tree can be rebuilt from
-                // vacancies.
+                // vacancies. The subordinates it leaves behind lose their link to it.
+                foreach (Slot sub in s.subs)
+                {
+                    sub.master = null;
+                }
                 s.subs.Clear();
                 if (s.demense != null)
                 {
                     s.demense.socialGroup = soc;
                 }
             }
+            soc.allSlots.Add(soc.top);
 
-            // Slots with belongsTo set are skipped. Any other slot with no vacancy available is
-            // deleted.
+            // Slots with belongsTo set join as they are. Any other slot goes under the highest
+            // vacancy among the slots already placed, and is deleted when there is none.
             foreach (Slot s in remains)
             {
+                if (s == soc.top)
+                {
+                    continue;
+                }
                 if (s.belongsTo != null)
                 {
+                    soc.allSlots.Add(s);
                     continue;
                 }
                 Slot vacancy = soc.findHighestVacancy();
@@ -1818,6 +1834,7 @@ namespace Assets.Code
                 {
                     vacancy.subs.Add(s);
                     s.master = vacancy;
+                    soc.allSlots.Add(s);
                     World.Log("Success when rebuilding");
                 }
             }

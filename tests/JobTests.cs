@@ -65,7 +65,16 @@ namespace Tests
             Play.start(1);
             Play.run("press New Game");
             Play.run("hold s 20");
-            Assert.Equal(4, Program.scene.map.focalY);
+            GraphicalMap view = Program.scene.map;
+            Assert.Equal(4, view.focalY);
+            view.panTo(view.sizeX - 1, view.sizeY - 1);
+            Army[] inView = world.map.armies.Where(a => System.Math.Abs(a.hex.x - view.focalX) <= GraphicalMap.nDrawX && System.Math.Abs(a.hex.y - view.focalY) <= GraphicalMap.nDrawY).ToArray();
+            Assert.All(inView, a => Assert.True(a.graphical != null));
+            GraphicalArmy fresh = world.prefabStore.getArmy(view, inView[0]);
+            inView[0].graphical = fresh;
+            Play.frames(2);
+            Assert.False(fresh == null);
+            Assert.Same(fresh, inView[0].graphical);
             City c = Play.newGameAtCity(1, x => true);
             string screen = Play.run("look");
             Assert.Contains("City: " + c.name, screen);

@@ -76,6 +76,38 @@ namespace Tests
         }
 
         [Fact]
+        public void likingsFadeTowardZeroAndStopThere()
+        {
+            World w = Play.smallWorld(6, 6);
+            Society soc = Play.society(w, 1, 1);
+            Person p = soc.top.person;
+            p.getRel(soc.top.subs[0].person).liking = 10;
+            p.getRel(soc.nonRanked[0].person).liking = 0.2f;
+            p.getRel(soc.nonRanked[1].person).liking = -0.2f;
+            p.turnTick();
+            Assert.Equal(10 - p.param_relDecay, p.getRel(soc.top.subs[0].person).liking, 4);
+            Assert.Equal(0, p.getRel(soc.nonRanked[0].person).liking);
+            Assert.Equal(0, p.getRel(soc.nonRanked[1].person).liking);
+        }
+
+        [Fact]
+        public void warTargetVotesPassOverAGroupThatLostItsTop()
+        {
+            World w = Play.smallWorld(16, 4);
+            Society a = Play.society(w, 1, 1);
+            Society b = Play.society(w, 9, 1);
+            b.top = null;
+            Issue_WarTargetOffensive offensive = new Issue_WarTargetOffensive();
+            offensive.parentSoc = a;
+            offensive.targets.Add(b);
+            Issue_WarTargetDefensive defensive = new Issue_WarTargetDefensive();
+            defensive.parentSoc = a;
+            defensive.targets.Add(b);
+            Assert.Equal(0, offensive.AI_Vote(a.top.person));
+            Assert.Equal(0, defensive.AI_Vote(a.top.person));
+        }
+
+        [Fact]
         public void popupsWaitTheirTurnAndTheNextShowsWhenOneCloses()
         {
             UIMaster ui = Play.start(1).ui;

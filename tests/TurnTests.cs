@@ -45,6 +45,79 @@ namespace Tests
         }
 
         [Fact]
+        public void theRemainsOfAnAbsorbedSocietyFormATreeOfTheirOwn()
+        {
+            World w = Play.smallWorld(16, 6);
+            Society a = Play.society(w, 1, 2);
+            Society b = Play.society(w, 9, 2);
+            Slot lord = b.top;
+            Slot vassal = lord.subs[0];
+            Slot page = new Slot(b);
+            page.master = vassal;
+            vassal.subs.Add(page);
+            b.allSlots.Add(page);
+            lord.person.reputation = 20;
+            // As absorption leaves its lords when no vacancy takes them.
+            lord.master = a.top;
+            a.top.subs.Add(lord);
+            foreach (Slot s in b.allSlots)
+            {
+                s.soc = a;
+                a.allSlots.Add(s);
+            }
+            b.allSlots.Clear();
+            b.top = null;
+            Society rebuilt = a.buildSocietyFromRemains(new List<Slot> { lord, vassal });
+            Assert.False(rebuilt.isGone());
+            Assert.Same(lord, rebuilt.top);
+            Assert.Same(lord, vassal.master);
+            Assert.Contains(vassal, rebuilt.allSlots);
+            Assert.DoesNotContain(lord, a.allSlots);
+            Assert.DoesNotContain(lord, a.top.subs);
+            Assert.Null(page.master);
+            lord.checkGraphIntegrity();
+        }
+
+        [Fact]
+        public void aRevoltSpendsTheInsurrectionThatRaisedIt()
+        {
+            World w = Play.smallWorld(10, 4);
+            Society a = Play.society(w, 1, 1);
+            w.turnTick();
+            Slot rebel = a.top.subs[0];
+            foreach (Army army in w.map.armies)
+            {
+                army.manpower = army.homeSettlement == rebel.demense ? 100 : 0;
+            }
+            rebel.person.suspects.Add(a.top.person);
+            a.insurrection = 0.99f;
+            a.computeStability();
+            Assert.NotSame(a, rebel.soc);
+            Assert.Equal(0, a.insurrection);
+        }
+
+        [Fact]
+        public void wormsBuildNewNestsAwayFromEveryCamp()
+        {
+            World w = Play.smallWorld(30, 8);
+            Soc_Barb worms = new Soc_Barb(w.map);
+            w.map.societies.Add(worms);
+            foreach (int x in new int[] { 2, 13, 24 })
+            {
+                w.map.settlements.Add(new Loc_WormNest(w.map.grid[x, 4], worms));
+            }
+            w.map.assignTerritory();
+            w.map.day = 100;
+            for (int i = 0; i < 200 && w.map.settlements.Count == 3; i++)
+            {
+                worms.buildCamp();
+            }
+            Assert.Equal(4, w.map.settlements.Count);
+            Hex built = w.map.settlements[3].hex;
+            Assert.All(w.map.settlements.GetRange(0, 3), s => Assert.True(w.map.getDist(s.hex, built) >= worms.param_campSpreadMin));
+        }
+
+        [Fact]
         public void armiesGoHomeWhenTheirWarEndsAndWhenTheEnemyHoldsNoSettlement()
         {
             World w = Play.smallWorld(16, 6);
