@@ -31,22 +31,20 @@ namespace Assets.Code
         /// </summary>
         public void turnTick()
         {
-            bool allPeace = false;
+            bool crisisUnderway = false;
             if (world.globalDiplomacy.wars.Count > 0)
-                allPeace = true;
+                crisisUnderway = true;
 
-            int diseaseCount = 0;
             foreach (Settlement s in world.map.settlements)
             {
                 if (s.diseases.Count == 0)
                     continue;
-                diseaseCount++;
-                allPeace = true;
+                crisisUnderway = true;
             }
 
             // Taken only when no war is recorded and no settlement carries a disease, at 5% odds
             // per turn.
-            if (allPeace == false && Eleven.random.NextDouble() < 0.05)
+            if (crisisUnderway == false && Eleven.random.NextDouble() < 0.05)
             {
                 createDisease();
             }
