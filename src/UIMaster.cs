@@ -86,7 +86,7 @@ namespace Assets.Code
 		/// </summary>
 		void Update ()
 		{
-			bool enthralled, val;
+			bool settlementSelected, canCallVote;
 
 			// The menu only relabels the Continue button, and it reads no clicks. The label shows
 			// "Continue" once a world map exists.
@@ -127,21 +127,21 @@ namespace Assets.Code
 				checkBlockerQueue ();
 			}
 			
-			val = false;
+			canCallVote = false;
 			
 			// Call Vote is offered only if the focal slot's society has an enthralled person in
 			// its top slot or in one of that slot's direct subs.
 			if (this.focalSlot != null) {
 				if (focalSlot.inner.soc.top.person != null && focalSlot.inner.soc.top.person.enthralled == true) {
-					val = true;
+					canCallVote = true;
 				}
 				foreach (Slot slot in focalSlot.inner.soc.top.subs) {
 					if (slot.person != null && slot.person.enthralled == true) {
-						val = true;
+						canCallVote = true;
 					}
 				}
 			}
-			this.buttonCallVote.gameObject.SetActive (val);
+			this.buttonCallVote.gameObject.SetActive (canCallVote);
 			
 			// Take Action needs at least 1 mana, but Dark Acts (further down) needs only mana
 			// above 0. A balance of 0.5 shows Dark Acts and hides Take Action.
@@ -153,14 +153,14 @@ namespace Assets.Code
 			this.uiFocalSlot.manaText.text = "Power: " + ( int )world.overmind.mana;
 			
 			{
-				int val2 = -1;
-				// While clickLock counts down, val2 stays -1, so no button is reported as pressed.
+				int mouseButton = -1;
+				// While clickLock counts down, mouseButton stays -1, so no button is reported as pressed.
 				// The map in STATE_WORLD is still called every frame, with -1.
 				if (clickLock <= 0) {
 					if (Input.GetMouseButton (0)) {
-						val2 = 0;
+						mouseButton = 0;
 					} else if (Input.GetMouseButton (1)) {
-						val2 = 1;
+						mouseButton = 1;
 					}
 				} else {
 					clickLock--;
@@ -168,11 +168,11 @@ namespace Assets.Code
 				
 				if (this.state == StateValue.STATE_FOCALSLOT || this.state == StateValue.STATE_SELECT_PERSON) {
 					if (this.slotMouseOver != null && clickLock <= 0) {
-						if (val2 == 0) {
+						if (mouseButton == 0) {
 							clickLock = 25;
 							clickLeftSlot (this.slotMouseOver);
 						}
-						if (val2 == 1) {
+						if (mouseButton == 1) {
 							clickLock = 25;
 							clickRightSlot (this.slotMouseOver);
 						}
@@ -182,15 +182,14 @@ namespace Assets.Code
 					// focal slot set.
 					this.buttonDark.gameObject.SetActive (this.map.map.overmind.mana > 0 && this.focalSlot.getPerson () != null);
 				} else if (this.state == StateValue.STATE_WORLD) {
-					this.map.mouseClick (Input.mousePosition, val2);
+					this.map.mouseClick (Input.mousePosition, mouseButton);
 					
 					this.buttonTakeWorldAction.gameObject.SetActive (false); // already provided in side bar
-					// enthralled here only means that a hex with a settlement is selected. Each
-					// button below adds its own checks on top.
-					enthralled = (this.map.selectedHex != null && this.map.selectedHex.settlement != null);
-					this.buttonRitualAction.gameObject.SetActive (enthralled && this.map.selectedHex.settlement is RitualSource && ( (RitualSource)this.map.selectedHex.settlement).ritualPossible ());
-					this.buttonSocietalView.gameObject.SetActive (enthralled && this.map.selectedHex.settlement.lordSlot != null);
-					this.buttonChangeCity.gameObject.SetActive (enthralled && this.map.selectedHex.settlement.lordSlot != null && this.map.selectedHex.settlement.lordSlot.person != null && this.map.selectedHex.settlement.lordSlot.person.enthralled);
+					// Each button below adds its own checks on top of a selected settlement.
+					settlementSelected = (this.map.selectedHex != null && this.map.selectedHex.settlement != null);
+					this.buttonRitualAction.gameObject.SetActive (settlementSelected && this.map.selectedHex.settlement is RitualSource && ( (RitualSource)this.map.selectedHex.settlement).ritualPossible ());
+					this.buttonSocietalView.gameObject.SetActive (settlementSelected && this.map.selectedHex.settlement.lordSlot != null);
+					this.buttonChangeCity.gameObject.SetActive (settlementSelected && this.map.selectedHex.settlement.lordSlot != null && this.map.selectedHex.settlement.lordSlot.person != null && this.map.selectedHex.settlement.lordSlot.person.enthralled);
 					
 					// The select canvas in world view follows the map's selectionClient, which
 					// bMoveCity sets.
@@ -288,8 +287,8 @@ namespace Assets.Code
 			} else if (this.state == StateValue.STATE_SELECT_PERSON) {
 				
 				if (this.isSelectable (target) == true) {
-					bool go = this.selectionClient.select (target.inner);
-					if (go == true) {
+					bool done = this.selectionClient.select (target.inner);
+					if (done == true) {
 						this.setStateSlotFocal (this.focalSlot);
 					}
 				}
@@ -502,8 +501,8 @@ namespace Assets.Code
 			}
 			if (candidates.Count == 0) {
 				string sub = "This society has no marked individuals.";
-				PopupNews pret = this.world.prefabStore.getNews (sub); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews (sub); 
+				this.addBlocker (news.gameObject);
 				return;
 			}
 			
@@ -539,8 +538,8 @@ namespace Assets.Code
 
 			List<Person> candidates = this.world.getAllEnthralled ();
 			if (candidates.Count == 0) {
-				PopupNews pret = this.world.prefabStore.getNews ("No lords are currently enthralled"); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("No lords are currently enthralled"); 
+				this.addBlocker (news.gameObject);
 				return;
 			}
 			
@@ -650,8 +649,8 @@ namespace Assets.Code
 				if (this.focalSlot != null) {
 					this.focalSociety = this.focalSlot.inner.soc;
 				} else {
-					PopupNews pret = this.world.prefabStore.getNews ("Some manner of error. No focal society set"); 
-					this.addBlocker (pret.gameObject);
+					PopupNews news = this.world.prefabStore.getNews ("Some manner of error. No focal society set"); 
+					this.addBlocker (news.gameObject);
 					return;
 				}
 			}
@@ -673,25 +672,25 @@ namespace Assets.Code
 			}
 			
 			if (this.focalSlot.inner.soc.currentVote == null) {
-				PopupNews pret = this.world.prefabStore.getNews ("There is no issue currently being put to a vote."); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("There is no issue currently being put to a vote."); 
+				this.addBlocker (news.gameObject);
 				return;
 			}
 			if (this.focalSlot.inner.person == null) {
-				PopupNews pret = this.world.prefabStore.getNews ("Currently targetted slot has no person, so cannot vote."); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("Currently targetted slot has no person, so cannot vote."); 
+				this.addBlocker (news.gameObject);
 				return;
 			}
 			if (this.focalSlot.inner.soc.currentVote.voters.Contains (this.focalSlot.inner.person) == false) {
-				PopupNews pret = this.world.prefabStore.getNews ("Currently targetted slot is not a part of this vote."); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("Currently targetted slot is not a part of this vote."); 
+				this.addBlocker (news.gameObject);
 				GraphicalVote gvote = this.world.prefabStore.getGraphicalVote (this.focalSlot.inner.soc.currentVote, null);
 				this.addBlocker (gvote.gameObject);
 				return;
 			}
 			if (this.focalSlot.inner.person.enthralled == false) {
-				PopupNews pret = this.world.prefabStore.getNews ("The targetted person is not marked, so you cannot vote through them."); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("The targetted person is not marked, so you cannot vote through them."); 
+				this.addBlocker (news.gameObject);
 				GraphicalVote gvote = this.world.prefabStore.getGraphicalVote (this.focalSlot.inner.soc.currentVote, null);
 				this.addBlocker (gvote.gameObject);
 				return;
@@ -705,8 +704,8 @@ namespace Assets.Code
 				if (this.map.map.mainEnthralled != null) {
 					append = "(" + this.map.map.mainEnthralled.getRankAndName () + ")";
 				}
-				PopupNews pret = this.world.prefabStore.getNews ("This is not your primary enthralled character " + append + ", so they will vote based on politics, but can be asked to match the vote of your primary"); 
-				this.addBlocker (pret.gameObject);
+				PopupNews news = this.world.prefabStore.getNews ("This is not your primary enthralled character " + append + ", so they will vote based on politics, but can be asked to match the vote of your primary"); 
+				this.addBlocker (news.gameObject);
 				GraphicalVote gvote = this.world.prefabStore.getGraphicalVote (this.focalSlot.inner.soc.currentVote, null);
 				this.addBlocker (gvote.gameObject);
 			}
