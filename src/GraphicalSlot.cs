@@ -135,37 +135,37 @@ namespace Assets.Code
                     // can you rise?
                     if (inner.master.person != null)
                     {
-                        float can = inner.person.peerSupport;
+                        float riseChance = inner.person.peerSupport;
                         if (inner.master.person.underlingSupport > 0)
                         {
-                            can /= inner.master.person.underlingSupport;
-                            can /= 2;
+                            riseChance /= inner.master.person.underlingSupport;
+                            riseChance /= 2;
                         }
-                        else if (can > 0)
+                        else if (riseChance > 0)
                         {
-                            can = 2f;
+                            riseChance = 2f;
                         }
-                        else if (can == 0)
+                        else if (riseChance == 0)
                         {
 
                         }
                         else 
                         {
-                            can = inner.master.person.underlingSupport;
-                            can /= inner.person.peerSupport;
-                            can /= 2;
+                            riseChance = inner.master.person.underlingSupport;
+                            riseChance /= inner.person.peerSupport;
+                            riseChance /= 2;
                         }
 
-                        if (can > 2f)
+                        if (riseChance > 2f)
                         {
-                            can = 2f;
+                            riseChance = 2f;
                         }
-                        if (can < -2f)
+                        if (riseChance < -2f)
                         {
-                            can = -2f;
+                            riseChance = -2f;
                         }
 
-                        str += "\nRise: " + ((int)(100 * can)) + "%";
+                        str += "\nRise: " + ((int)(100 * riseChance)) + "%";
                     }
                     else
                     {
@@ -285,64 +285,64 @@ namespace Assets.Code
             // 0.5).
             if (inner.person != null && world.ui.focalSlot.inner.person != null)
             {
-                float look1 = inner.person.getLiking(world.ui.focalSlot.inner.person);
-                float back = 1f;
+                float likesFocal = inner.person.getLiking(world.ui.focalSlot.inner.person);
+                float red = 1f;
                 float green = 1f;
                 float blue = 1f;
-                float num = 0f;
+                float strength = 0f;
 
-                if (look1 > 0)
+                if (likesFocal > 0)
                 {
-                    num = look1 / 100f;
-                    if (num > 1f)
+                    strength = likesFocal / 100f;
+                    if (strength > 1f)
                     {
-                        num = 1f;
+                        strength = 1f;
                     }
-                    back = (1f - num);
-                    blue = (1f - num);
+                    red = (1f - strength);
+                    blue = (1f - strength);
                 }
                 else
                 {
-                    num = look1 / -100f;
-                    if (num > 1f)
+                    strength = likesFocal / -100f;
+                    if (strength > 1f)
                     {
-                        num = 1f;
+                        strength = 1f;
                     }
-                    green = (1f - num);
-                    blue = (1f - num);
+                    green = (1f - strength);
+                    blue = (1f - strength);
                 }
 
 
-                subtitle.color = new Color(back, green, blue);
+                subtitle.color = new Color(red, green, blue);
 
-                float look2 = world.ui.focalSlot.inner.person.getLiking(inner.person);
-                back = 1f;
+                float focalLikes = world.ui.focalSlot.inner.person.getLiking(inner.person);
+                red = 1f;
                 green = 1f;
                 blue = 1f;
-                num = 0f;
+                strength = 0f;
 
-                if (look2 > 0)
+                if (focalLikes > 0)
                 {
-                    num = look2 / 100f;
-                    if (num > 1f)
+                    strength = focalLikes / 100f;
+                    if (strength > 1f)
                     {
-                        num = 1f;
+                        strength = 1f;
                     }
-                    back = (1f - num);
-                    blue = (1f - num);
+                    red = (1f - strength);
+                    blue = (1f - strength);
                 }
                 else
                 {
-                    num = look2 / -100f;
-                    if (num > 1f)
+                    strength = focalLikes / -100f;
+                    if (strength > 1f)
                     {
-                        num = 1f;
+                        strength = 1f;
                     }
-                    green = (1f - num);
-                    blue = (1f - num);
+                    green = (1f - strength);
+                    blue = (1f - strength);
                 }
 
-                sideText.color = new Color(back, green, blue);
+                sideText.color = new Color(red, green, blue);
             }
 
             sideText.text = str;
