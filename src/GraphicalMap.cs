@@ -287,34 +287,34 @@ namespace Assets.Code
 			x += 0.5f;
 			y += 0.5f;
 
-			int focalX = (int)x;
-			int focalY = (int)y;
+			int cellX = (int)x;
+			int cellY = (int)y;
 
 			int modX = 0;
 			int modY = 0;
 
-			float best = 0;
+			float dist = 0;
 
 			GraphicalHex nearest = null;
 			float smallestDist = 1000000.0f;
 
 			for( int i = -3; i < 3; i++ )
 			{
-				modX = focalX + i;
+				modX = cellX + i;
 				if( modX < 0 || modX >= sizeX ) continue;
 
 				for( int j = -3; j < 3; j++ )
 				{
-					modY = focalY + j;
+					modY = cellY + j;
 					if( modY < 0 || modY >= sizeY ) continue;
 
 					if( hexSprites[modX, modY] == null ) continue;
 
-					best = (mousePos - outerCamera.WorldToScreenPoint( hexSprites[modX, modY].transform.position )).magnitude;
+					dist = (mousePos - outerCamera.WorldToScreenPoint( hexSprites[modX, modY].transform.position )).magnitude;
 
-					if( best < smallestDist )
+					if( dist < smallestDist )
 					{
-						smallestDist = best;
+						smallestDist = dist;
 						nearest = hexSprites[modX, modY];
 					}
 				}
@@ -436,25 +436,25 @@ namespace Assets.Code
 			int west = focalX - nDrawX;
 			int south = focalY - nDrawY;
 
-			foreach( Army go in map.armies )
+			foreach( Army army in map.armies )
 			{
-				if( go.hex.x < west || go.hex.y < south || go.hex.x > east || go.hex.y > north )
+				if( army.hex.x < west || army.hex.y < south || army.hex.x > east || army.hex.y > north )
 				{
-					// Only the view object is destroyed. go.graphical stays Unity-null and is
+					// Only the view object is destroyed. army.graphical stays Unity-null and is
 					// recreated when the army returns to view.
-					if( go.graphical != null ) Destroy( go.graphical.gameObject );
+					if( army.graphical != null ) Destroy( army.graphical.gameObject );
 				}
 				else
 				{
-					if( go.graphical == null )
+					if( army.graphical == null )
 					{
-						go.graphical = prefabStore.getArmy( this, go );
+						army.graphical = prefabStore.getArmy( this, army );
 					}
 				}
 				
-				if( go.graphical != null )
+				if( army.graphical != null )
 				{
-					go.graphical.checkData();
+					army.graphical.checkData();
 				}
 			}
 		}
