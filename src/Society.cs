@@ -189,7 +189,7 @@ namespace Assets.Code
                 this.shadow /= data_nPeople;
                 // data_purity is the share of people with shadow at or below 0.5. For example, 2
                 // infected out of 8 gives 1 - 0.25 = 0.75.
-                data_purity = (float)data_nInfected;
+                data_purity = data_nInfected;
                 data_purity /= data_nPeople;
                 data_purity = 1f - data_purity;
             }
@@ -272,33 +272,32 @@ namespace Assets.Code
         }
 
         /// <summary>
-        /// A war ends once every group on the opposing side isGone. clear becomes true as soon as
-        /// any opponent still exists.
+        /// A war ends once every group on the opposing side isGone.
         /// </summary>
         public void checkForEndOfWar()
         {
             List<War> wars = world.globalDiplomacy.getWarsForSociety(this);
             foreach (War war in wars)
             {
-                List<SocialGroup> og = null;
+                List<SocialGroup> opponents = null;
                 if (war.attackers.Contains(this))
                 {
-                    og = war.victims;
+                    opponents = war.victims;
                 }
                 else
                 {
-                    og = war.attackers;
+                    opponents = war.attackers;
                 }
-                bool clear = false;
-                foreach (SocialGroup s in og)
+                bool opponentLeft = false;
+                foreach (SocialGroup s in opponents)
                 {
                     if (s.isGone())
                     {
                         continue;
                     }
-                    clear = true; 
+                    opponentLeft = true; 
                 }
-                if (!clear)
+                if (!opponentLeft)
                 {
                     // endWar may remove this war from the diplomacy list while the loop runs. That
                     // is only safe if getWarsForSociety returns a copy.
@@ -799,8 +798,7 @@ namespace Assets.Code
 
                 // Zero strength gives a value of infinity under float division, so such a
                 // neighbour is always picked first.
-                float value = 100f / str;
-                values[i] = value;
+                values[i] = 100f / str;
             }
             for (int it = 0; it < 4; it++)
             {
@@ -841,8 +839,8 @@ namespace Assets.Code
         /// </summary>
         public Issue_WarTargetDefensive genWarDefensiveIssue()
         {
-            Issue_WarTargetDefensive owt = new Issue_WarTargetDefensive();
-            owt.parentSoc = this;
+            Issue_WarTargetDefensive dwt = new Issue_WarTargetDefensive();
+            dwt.parentSoc = this;
             SocialGroup[] soc = new SocialGroup[neighbours.Count];
             float[] values = new float[neighbours.Count];
             int i = -1;
@@ -850,7 +848,7 @@ namespace Assets.Code
             {
                 i += 1;
                 soc[i] = n;
-                if (owt.targets.Contains(n))
+                if (dwt.targets.Contains(n))
                 {
                     continue;
                 }
@@ -921,8 +919,7 @@ namespace Assets.Code
                 }
                 dist += 3f;
 
-                float value = str;
-                values[i] = value;
+                values[i] = str;
             }
             for (int it = 0; it < 4; it++)
             {
@@ -934,7 +931,7 @@ namespace Assets.Code
                     {
                         continue;
                     }
-                    if (owt.targets.Contains(soc[xx]))
+                    if (dwt.targets.Contains(soc[xx]))
                     {
                         continue;
                     }
@@ -946,13 +943,13 @@ namespace Assets.Code
                 }
                 if (bestTarget != null)
                 {
-                    owt.targets.Add(bestTarget);
-                    owt.opts.Add(bestTarget.getName());
+                    dwt.targets.Add(bestTarget);
+                    dwt.opts.Add(bestTarget.getName());
                 }
             }
-            if (owt.opts.Count > 0)
+            if (dwt.opts.Count > 0)
             {
-                return owt;
+                return dwt;
             }
             return null;
         }
