@@ -300,28 +300,27 @@ namespace Assets.Code
 
         public void deleteSelf()
         {
-            Slot thisSlot = this;
             // Rank -1 marks the slot deleted; turnTick reads it.
-            thisSlot.rank = -1;
-            if (thisSlot.master != null)
+            rank = -1;
+            if (master != null)
             {
-                thisSlot.master.subs.Remove(thisSlot);
+                master.subs.Remove(this);
             }
-            thisSlot.master = null;
+            master = null;
             // Subs keep their master reference to this slot, so if any are still reachable they
             // will fail checkGraphIntegrity.
-            thisSlot.subs.Clear();
+            subs.Clear();
 
-            if (thisSlot.demense != null)
+            if (demense != null)
             {
                 // Frees the settlement's lord position so it can take a new lord.
-                thisSlot.demense.lordSlot = null;
-                thisSlot.demense = null;
+                demense.lordSlot = null;
+                demense = null;
             }
-            if(thisSlot.belongsTo != null)
+            if(belongsTo != null)
             {
                 // belongsTo is left set, unlike demense, which is cleared.
-                thisSlot.belongsTo.residents.Remove(this);
+                belongsTo.residents.Remove(this);
             }
         }
 
