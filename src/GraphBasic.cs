@@ -60,9 +60,8 @@ public class GraphBasic : MonoBehaviour
         float yshift = 0.1f;
         float maxV = vals[0];
         float minV = vals[0];
-        foreach (float f in vals)
+        foreach (float v in vals)
         {
-            float v = (float)f;
             if (v > maxV)
             {
                 maxV = v;

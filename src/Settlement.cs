@@ -92,7 +92,7 @@ namespace Assets.Code
                 }
                 if(this is City)
                 {
-                    foreach(Slot slot in ((City)this).residents)
+                    foreach(Slot slot in residents)
                     {
                         if(slot.person != null)
                             dis.turnTickPerson(slot.person);
