@@ -17,21 +17,21 @@ namespace Assets.Code
         public string getDesc()
         {
             string relativeStrength = string.Empty;
-            float useStrength = us.getTotalMilitaryStrength();
+            float ourStrength = us.getTotalMilitaryStrength();
             float targetStrength = warTarget.getTotalMilitaryStrength();
-            if (useStrength > targetStrength * 2)
+            if (ourStrength > targetStrength * 2)
             {
                 relativeStrength = "greatly superior";
             }
-            else if (useStrength > targetStrength * 1.2)
+            else if (ourStrength > targetStrength * 1.2)
             {
                 relativeStrength = "superior";
             }
-            else if (useStrength > targetStrength * 0.8)
+            else if (ourStrength > targetStrength * 0.8)
             {
                 relativeStrength = "roughly equal";
             }
-            else if (useStrength > targetStrength * 0.5)
+            else if (ourStrength > targetStrength * 0.5)
             {
                 relativeStrength = "inferior";
             }
@@ -86,7 +86,7 @@ namespace Assets.Code
         /// </summary>
         public int AI_Vote(Person voter)
         {
-            float score = (float)voter.politics[Person.policy_military];
+            float score = voter.politics[Person.policy_military];
 
             float efficiencyMult = 1.0f;
             foreach (Trait t in voter.traits)
@@ -104,14 +104,14 @@ namespace Assets.Code
                 efficiencyMult = 1.0f;
             }
 
-            float useArmies = us.getTotalMilitaryStrength();
+            float ourArmies = us.getTotalMilitaryStrength();
             float targetArmies = warTarget.getTotalMilitaryStrength() * efficiencyMult;
             // Adding 1 to both keeps the divisor nonzero when we have no army. For example, us 99
             // against them 49 gives (100-50)/100 = 0.5, which adds 0.4 at the default weighting.
-            useArmies++;
+            ourArmies++;
             targetArmies++;
-            float difference = useArmies - targetArmies;
-            difference /= useArmies;
+            float difference = ourArmies - targetArmies;
+            difference /= ourArmies;
             score += difference * param_relativeArmyWeighting;
 
             // A score of exactly zero votes for peace.

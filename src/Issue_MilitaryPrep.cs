@@ -87,8 +87,8 @@ namespace Assets.Code
                 // For example, 300 against 100 gives about 0.25, added to option 3 and taken from
                 // option 0.
                 float targetStrength = city.offensiveTarget.getTotalMilitaryStrength() + 1;
-                float useStrength = city.getTotalMilitaryStrength() + 1;
-                margin = useStrength / (targetStrength + useStrength);
+                float ourStrength = city.getTotalMilitaryStrength() + 1;
+                margin = ourStrength / (targetStrength + ourStrength);
 
                 margin -= 0.5f;
                 margin *= 2f;

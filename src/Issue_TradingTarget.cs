@@ -39,9 +39,9 @@ public class Issue_TradingTarget : VotingIssue
 	public List<SocialGroup> getGroupTargets()
 	{
 	    List<SocialGroup> toret = new List<SocialGroup>();
-	    foreach (Settlement oo in targets)
+	    foreach (Settlement settlement in targets)
 	    {
-	        toret.Add(oo.socialGroup);
+	        toret.Add(settlement.socialGroup);
 	    }
 
 	    return toret;

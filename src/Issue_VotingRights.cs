@@ -52,19 +52,19 @@ public class Issue_VotingRights : VotingIssue
 
     public int AI_Vote(Person voter)
     {
-        float highestLiking = 0;
+        float score = 0;
 
         //monarchists want to limit political rights
         if (Math.Abs(voter.politics[Person.policy_monarchism]) >= 0.1f)
         {
-            highestLiking += voter.politics[Person.policy_monarchism]*100;
+            score += voter.politics[Person.policy_monarchism]*100;
         }
 
-        if (highestLiking > 0)
+        if (score > 0)
         {
             return 1;
         }
-        else if (highestLiking < 0)
+        else if (score < 0)
         {
             return 0;
         }

@@ -51,8 +51,8 @@ public class Issue_WarTargetOffensive : VotingIssue
 
     public int AI_Vote(Person voter)
     {
-        float highestLiking = 0;
-        int highest = Eleven.random.Next(targets.Count);
+        float lowestLiking = 0;
+        int lowest = Eleven.random.Next(targets.Count);
         for (int i = 0; i < targets.Count; i++)
         {
             float liking = 0;
@@ -96,14 +96,14 @@ public class Issue_WarTargetOffensive : VotingIssue
 
             liking += (float)(Eleven.random.NextDouble() * 0.001);
 
-            if (liking < highestLiking)
+            if (liking < lowestLiking)
             {
-                highestLiking = liking;
-                highest = i;
+                lowestLiking = liking;
+                lowest = i;
             }
         }
 
-        return highest;
+        return lowest;
     }
 }
 }
