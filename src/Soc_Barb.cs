@@ -104,13 +104,11 @@ namespace Assets.Code
         public void buildCamp()
         {
             List<Settlement> camps = new List<Settlement>();
-            int count = 0;
             foreach(Settlement settlement in map.settlements)
             {
                 if(settlement.socialGroup == this)
                 {
                     camps.Add(settlement);
-                    count++;
                 }
             }
 
@@ -131,17 +129,17 @@ namespace Assets.Code
                     return;
                 }
 
-                bool valid = false;
+                bool tooClose = false;
                 foreach(Settlement s in camps)
                 {
                     float dist = map.getDist(s.hex, map.grid[cbX, cbY]);
                     // The flag is set if any camp is closer than param_campSpreadMin, and only a
                     // spot at least that far from every camp can be built on.
                     if (dist < param_campSpreadMin)
-                        valid = true;
+                        tooClose = true;
                 }
 
-                if(!valid && map.canGet(cbX, cbY))
+                if(!tooClose && map.canGet(cbX, cbY))
                 {
                     // New nests go only on hexes the group already owns, and not on an occupied
                     // settlement hex.
