@@ -48,7 +48,7 @@ public class Loc_StoneCircle : Settlement, RitualSource, MapSelectionClient
     {
         List<Sprite> toret = new List<Sprite>();
 
-        foreach (Ritual sms in rituals)
+        foreach (Ritual rit in rituals)
         {
             toret.Add(hex.map.world.textureStore.icon_standingStone);
         }

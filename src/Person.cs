@@ -165,8 +165,8 @@ namespace Assets.Code {
 			// Spreads outward to the social circle, scaled by how much each member likes this
 			// person: liking 50 with a peer rate of 0.2 adds 0.01. Members with negative liking
 			// receive nothing.
-			List<Slot> inner = this.slot.getSocialCircle();
-			foreach (Slot s in inner) {
+			List<Slot> circle = this.slot.getSocialCircle();
+			foreach (Slot s in circle) {
 				if (s.person == null) {
 					continue;
 				}
@@ -326,27 +326,27 @@ namespace Assets.Code {
 			// twice. With no contacts and reputation 5, the result is 500/10 = 50.
 			float value = 0f;
 
-			List<Slot> tech = new List<Slot>();
+			List<Slot> contacts = new List<Slot>();
 
 			if (this.slot.master != null) {
-				tech.Add(this.slot.master);
-				tech.AddRange(this.slot.master.subs);
+				contacts.Add(this.slot.master);
+				contacts.AddRange(this.slot.master.subs);
 				// Drops this person's own slot from the master's subs, since they are siblings
 				// here. List.Remove removes only the first match.
-				tech.Remove(slot);
+				contacts.Remove(slot);
 			}
 
-			tech.AddRange(this.slot.subs);
+			contacts.AddRange(this.slot.subs);
 
 			if (this.slot.demense != null) {
 				foreach (Slot s in this.slot.demense.residents) {
 					if (s.person != null) {
-						tech.Add(s);
+						contacts.Add(s);
 					}
 				}
 			}
 
-			foreach (Slot s in tech) {
+			foreach (Slot s in contacts) {
 				if (s.person == null) {
 					continue;
 				}
@@ -370,22 +370,22 @@ namespace Assets.Code {
 		public float getPeerSupport() {
 			float value = 0f;
 
-			List<Slot> tech = new List<Slot>();
+			List<Slot> contacts = new List<Slot>();
 
 			if (this.slot.master != null) {
-				tech.AddRange(this.slot.master.subs);
-				tech.Remove(slot);
+				contacts.AddRange(this.slot.master.subs);
+				contacts.Remove(slot);
 			}
 
 			if (this.slot.demense != null) {
 				foreach (Slot s in this.slot.demense.residents) {
 					if (s.person != null) {
-						tech.Add(s);
+						contacts.Add(s);
 					}
 				}
 			}
 
-			foreach (Slot s in tech) {
+			foreach (Slot s in contacts) {
 				if (s.person == null) {
 					continue;
 				}
@@ -409,19 +409,19 @@ namespace Assets.Code {
 		public float getUnderlingSupport() {
 			float value = 0f;
 
-			List<Slot> tech = new List<Slot>();
+			List<Slot> contacts = new List<Slot>();
 
-			tech.AddRange(this.slot.subs);
+			contacts.AddRange(this.slot.subs);
 
 			if (this.slot.demense != null) {
 				foreach (Slot s in this.slot.demense.residents) {
 					if (s.person != null) {
-						tech.Add(s);
+						contacts.Add(s);
 					}
 				}
 			}
 
-			foreach (Slot s in tech) {
+			foreach (Slot s in contacts) {
 				if (s.person == null) {
 					continue;
 				}

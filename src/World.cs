@@ -152,9 +152,9 @@ namespace Assets.Code
                 }
                 else if (set is Loc_DarkTower)
                 {
-                    Loc_DarkTower towerHack = (Loc_DarkTower)set;
-                    data_population += towerHack.population;
-                    data_nShadowed += towerHack.population; //should always be 100% shadowed for its own pop.
+                    Loc_DarkTower tower = (Loc_DarkTower)set;
+                    data_population += tower.population;
+                    data_nShadowed += tower.population; //should always be 100% shadowed for its own pop.
                 }
             }
             foreach (Army a in map.armies)
