@@ -23,7 +23,7 @@ public class MainMenu : MonoBehaviour {
     {
         if (world.map == null)
         {
-            world.testGen();
+            world.gen();
         }
         
         if (world.ui.prevState == UIMaster.StateValue.STATE_FOCALSLOT)

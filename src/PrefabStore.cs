@@ -253,7 +253,7 @@ namespace Assets.Code
             return p;
         }
 
-        public PopupPersonActions getTestActions(Person person)
+        public PopupPersonActions getPersonActions(Person person)
         {
             PopupPersonActions p = panel("Take Action").AddComponent<PopupPersonActions>();
             p.person = person;

@@ -573,7 +573,7 @@ namespace Assets.Code
 			if (this.blocker != null) {
 				return;
 			}
-			PopupPersonActions acts = this.world.prefabStore.getTestActions (this.focalSlot.inner.person);
+			PopupPersonActions acts = this.world.prefabStore.getPersonActions (this.focalSlot.inner.person);
 			this.addBlocker (acts.gameObject);
 		}
 		

@@ -225,7 +225,7 @@ namespace Assets.Code
         return overmind.watched == p || p.enthralled;
     }
 
-    public void testGen()
+    public void gen()
     {
         Application.targetFrameRate = 60;
         textureStore.load();

@@ -15,7 +15,7 @@ namespace Tests
 
         static void enthrall(World w, Person p)
         {
-            w.ui.addBlocker(w.prefabStore.getTestActions(p).gameObject);
+            w.ui.addBlocker(w.prefabStore.getPersonActions(p).gameObject);
             Play.press(w, "Enthrall");
             Play.frames(1);
         }
