@@ -169,11 +169,10 @@ namespace Assets.Code
             {
                 if (settlement is City)
                 {
-                    City city = (City)settlement;
                     if (settlement.hex.map.world.graphicsOn && settlement.watched())
                     {
                         String s = "DISEASE CURED";
-                        s += "\n" + getName() + " is no longer present in " + city.name;
+                        s += "\n" + getName() + " is no longer present in " + settlement.name;
 
                         PopupNews widget = settlement.hex.map.world.prefabStore.getNews(s);
                         settlement.hex.map.world.ui.addBlocker(widget.gameObject);
@@ -297,11 +296,10 @@ namespace Assets.Code
             {
                 if (settlement is City)
                 {
-                    City city = (City)settlement;
                     if (settlement.hex.map.world.graphicsOn && settlement.watched())
                     {
                         String s = "DISEASE CURED";
-                        s += "\n" + getName() + " is no longer present in " + city.name;
+                        s += "\n" + getName() + " is no longer present in " + settlement.name;
 
                         PopupNews widget = settlement.hex.map.world.prefabStore.getNews(s);
                         settlement.hex.map.world.ui.addBlocker(widget.gameObject);
