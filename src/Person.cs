@@ -280,11 +280,11 @@ namespace Assets.Code {
 			}
 
 			if (Eleven.random.NextDouble() < this.param_pTraitChange) {
-				// Gaining or losing a trait is equally likely. Gains stop at 5 traits, and losses
-				// do nothing when there are none.
+				// Gaining or losing a trait is equally likely. Gains stop at the society's trait
+				// cap, and losses do nothing when there are none.
 				int litmus = Eleven.random.Next(2);
 				if (litmus == 0) {
-					if (this.traits.Count < 5) {
+					if (this.traits.Count < this.slot.soc.param_nTraitsMax) {
 						Trait add = Trait.getRandom(this.traits);
 						this.traits.Add(add);
 						if (this.world.graphicsOn && this.world.isWatched(this)) {

@@ -1250,13 +1250,13 @@ namespace Assets.Code
                 return;
             }
 
-            // The count at each depth is rankMin + 0..rankRange inclusive, capped at 5 children.
-            // The two arrays must be at least as long as the depth limit implied by
-            // rankMin.Length.
+            // The count at each depth is rankMin + 0..rankRange inclusive, capped at
+            // param_maxPerRank children. The two arrays must be at least as long as the depth
+            // limit implied by rankMin.Length.
             int count = rankMin[depth] + Eleven.random.Next(rankRange[depth] + 1);
-            if (count > 5)
+            if (count > param_maxPerRank)
             {
-                count = 5;
+                count = param_maxPerRank;
             }
             for (int i = 0; i < count; i++)
             {
