@@ -154,8 +154,8 @@ namespace Assets.Code
 			
 			{
 				int mouseButton = -1;
-				// While clickLock counts down, mouseButton stays -1, so no button is reported as pressed.
-				// The map in STATE_WORLD is still called every frame, with -1.
+				// While clickLock counts down, mouseButton stays -1, so no button is reported as
+				// pressed. The map in STATE_WORLD is still called every frame, with -1.
 				if (clickLock <= 0) {
 					if (Input.GetMouseButton (0)) {
 						mouseButton = 0;
