@@ -22,13 +22,20 @@ public class Loc_WormNest : Settlement
     {
         if (soc_barb != null)
         {
+            // The pillaged nest goes, and the lordless settlements on its hexes follow them to
+            // whoever holds them now.
+            hex.settlement = null;
+            hex.map.settlements.Remove(this);
+            hex.map.assignTerritory();
+
             bool othersExist = false;
 
             foreach (Settlement s in hex.map.settlements)
             {
                 if (s.socialGroup == socialGroup && s != this)
                 {
-                    if (s.cityDefence > 0)
+                    s.followHex();
+                    if (s.socialGroup == socialGroup && s.cityDefence > 0)
                     {
                         othersExist = true;
                     }
@@ -46,9 +53,6 @@ public class Loc_WormNest : Settlement
                         GameObject.Destroy(a.graphical.gameObject);
                     }
                 }
-
-                hex.settlement = null;
-                hex.map.settlements.Remove(this);
 
                 hex.map.world.societies.Remove(socialGroup);
             }

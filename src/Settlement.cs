@@ -59,12 +59,7 @@ namespace Assets.Code
 
         public virtual void turnTick()
         {
-            // Only lordless settlements follow hex ownership changes; ones with a lord keep their
-            // group.
-            if(lordSlot == null && hex.owner != null && hex.owner != socialGroup)
-            {
-                socialGroup = hex.owner;
-            }
+            followHex();
 
             enthralled = false;
             if (lordSlot != null && lordSlot.person != null)
@@ -77,6 +72,16 @@ namespace Assets.Code
 
             if (pillageTimer > 0)
                 pillageTimer--;
+        }
+
+        public void followHex()
+        {
+            // Only lordless settlements follow hex ownership changes; ones with a lord keep their
+            // group.
+            if(lordSlot == null && hex.owner != null && hex.owner != socialGroup)
+            {
+                socialGroup = hex.owner;
+            }
         }
 
         public void processDiseases()

@@ -146,6 +146,34 @@ namespace Tests
         }
 
         [Fact]
+        public void pillagingTheNestOfWormsThatTookAFarmGivesTheFarmBackAndEndsTheWar()
+        {
+            World w = Play.smallWorld(16, 6);
+            Society a = Play.society(w, 1, 2);
+            Soc_Barb worms = new Soc_Barb(w.map);
+            w.map.societies.Add(worms);
+            Loc_Farm farm = new Loc_Farm(w.map.grid[6, 2], a);
+            w.map.settlements.Add(farm);
+            Loc_WormNest nest = new Loc_WormNest(w.map.grid[8, 2], worms);
+            w.map.settlements.Add(nest);
+            w.map.assignTerritory();
+            Army_Army worm = Play.army(new Army_Army(w, w.map, w.map.grid[15, 5], worms), 5);
+            worms.armies.Add(worm);
+            w.turnTick();
+            Assert.Same(worms, farm.socialGroup);
+            w.globalDiplomacy.startWar(a, worms);
+            for (int i = 0; i < 30 && w.map.settlements.Contains(nest); i++)
+            {
+                w.turnTick();
+            }
+            w.turnTick();
+            Assert.DoesNotContain(nest, w.map.settlements);
+            Assert.Same(a, farm.socialGroup);
+            Assert.True(worm.dead);
+            Assert.Empty(w.globalDiplomacy.wars);
+        }
+
+        [Fact]
         public void aSocietyThatLosesItsCapitalTakesItsOwnLargestCity()
         {
             World w = Play.smallWorld(10, 4);
