@@ -146,9 +146,11 @@ namespace Assets.Code
                     }
                 }
             }
+            // Circles and idols stand within a city's reach, so their hex always has an owner.
+            List<Settlement> cities = settlements.FindAll(s => s is City);
             for (int i = 0; i < param_nStoneCircles + param_nIdols; i++)
             {
-                Settlement near = settlements[Eleven.random.Next(settlements.Count)];
+                Settlement near = cities[Eleven.random.Next(cities.Count)];
                 Hex site = findSite(near.hex, 2, param_territoryRange, 2, false);
                 if (site == null)
                 {
@@ -232,7 +234,8 @@ namespace Assets.Code
                 }
             }
 
-            Hex townHex = findSite(capitalHex, 2, param_demenseRange, param_settlementSpacing, true);
+            // The town stands within the capital's reach, so its hex has an owner to follow.
+            Hex townHex = findSite(capitalHex, 2, param_territoryRange, param_settlementSpacing, true);
             if (townHex != null)
             {
                 Town town = new Town(townHex, soc);

@@ -46,6 +46,10 @@ namespace Tests
                 {
                     Assert.Same(s, s.lordSlot.demense);
                 }
+                else
+                {
+                    Assert.NotNull(s.hex.owner);
+                }
                 if (s is City)
                 {
                     foreach (Hex h in m.getNeighbours(s.hex))
