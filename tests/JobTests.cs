@@ -189,6 +189,11 @@ namespace Tests
             {
                 Play.run("press Close", "press OK");
             }
+            if (world.ui.state != UIMaster.StateValue.STATE_FOCALSLOT)
+            {
+                Play.panTo(c.hex);
+                Play.run("click " + c.hex.x + " " + c.hex.y, "press Social View");
+            }
             string screen = Play.run("press Voting");
             Assert.Contains("Allow Rank Elections", screen);
             Play.run("press Outlaw Rank Elections");
